@@ -73,7 +73,20 @@ public class GolfHoleDataPackage
     /// </summary>
     public Texture2D GetHolePhysicsLayerImage()
     {
-        string fullFilename = GolfConstants.GOLF_HOLE_IMAGES_LOAD_RESOURCES_PATH + _holePhysicsLayerImageFilename;
+        return loadLayerImage(_holePhysicsLayerImageFilename);
+    }
+
+    /// <summary>
+    /// Loads the beauty image from Resources the same way as the physics image.
+    /// </summary>
+    public Texture2D GetHoleBeautyLayerImage()
+    {
+        return loadLayerImage(_holeBeautyLayerImageFilename);
+    }
+
+    private Texture2D loadLayerImage(string layerImageFilename)
+    {
+        string fullFilename = GolfConstants.GOLF_HOLE_IMAGES_LOAD_RESOURCES_PATH + layerImageFilename;
         // Resources.Load takes paths without an extension, so everything from the last dot is cut;
         // a filename with no dot makes Substring throw.
         fullFilename = fullFilename.Substring(0, fullFilename.LastIndexOf('.'));
@@ -81,7 +94,7 @@ public class GolfHoleDataPackage
         Texture2D retVal = Resources.Load(fullFilename) as Texture2D;
         if (retVal == null)
         {
-            Debug.LogError("failed to load physimage");
+            Debug.LogError("failed to load layer image '" + fullFilename + "'");
             return null;
         }
 
@@ -94,12 +107,6 @@ public class GolfHoleDataPackage
         importantTexture.Apply();
         retVal = importantTexture;
         return retVal;
-    }
-
-    public Texture2D GetHoleBeautyLayerImage()
-    {
-        Debug.LogError("GetHoleBeautyLayerImage() is not implemented yet.");
-        return null;
     }
 
     /// <summary>

@@ -88,10 +88,10 @@ public class HoleEditor : MonoBehaviour {
 
             if(targetLayer == eHoleLayer.PHYSICS) {
                 // set line for readout
-                loadedPhysicsLayerFilename = FileBrowser.Result.Substring(FileBrowser.Result.LastIndexOf('\\')+1);
+                loadedPhysicsLayerFilename = Path.GetFileName(FileBrowser.Result);
                 loadTextureBytesToRendererMaterial(bytes, physicsLayerRenderer);
             } else if(targetLayer == eHoleLayer.BEAUTY) {
-                loadedBeautyLayerFilename = FileBrowser.Result.Substring(FileBrowser.Result.LastIndexOf('\\')+1);
+                loadedBeautyLayerFilename = Path.GetFileName(FileBrowser.Result);
                 loadTextureBytesToRendererMaterial(bytes, beautyLayerRenderer);
             } else {
                 Debug.LogError("ShowLoadTextureDialogCoroutine():: Given bad layer '" + targetLayer + "'. Cannot process load operation.");
@@ -178,7 +178,7 @@ public class HoleEditor : MonoBehaviour {
     }
 
     // only lets the hole data types and plain values be read back from a hole file
-    private class GolfHoleDataBinder : SerializationBinder {
+    public class GolfHoleDataBinder : SerializationBinder {
         public override System.Type BindToType(string assemblyName, string typeName) {
             // A name that doesn't resolve gives null, which isAllowedType rejects, so unknown
             // types also throw.

@@ -402,9 +402,9 @@ public class SimpleBall : MonoBehaviour
         pinPos.x = pinPosition.x;
         pinPos.y = pinPosition.z;
 
-        // The branch runs only when the centres are farther apart than both radii added together.
+        // The branch runs only when the centres are closer together than both radii added together.
         if (((pinPos.x - ballPosition.x) * (pinPos.x - ballPosition.x)) +
-            ((pinPos.y - ballPosition.y) * (pinPos.y - ballPosition.y)) > ((ballRadiusInMeters + pinRadiusInMeters) * (ballRadiusInMeters + pinRadiusInMeters)))
+            ((pinPos.y - ballPosition.y) * (pinPos.y - ballPosition.y)) < ((ballRadiusInMeters + pinRadiusInMeters) * (ballRadiusInMeters + pinRadiusInMeters)))
         {
             Debug.Log("actual collision occurred");
 
@@ -414,7 +414,7 @@ public class SimpleBall : MonoBehaviour
 
 
             ballPosition.x += (float)(Mathf.Cos(angle) * dist);
-            ballPosition.y += (float)(Mathf.Cos(angle) * dist);
+            ballPosition.y += (float)(Mathf.Sin(angle) * dist);
 
             //Update the position of the player.
             Vector3 newBallPos = transform.position;

@@ -310,12 +310,12 @@ public class StrokeHandler : MonoBehaviour
 						startStroke();
 					}
 
-					// Check for holding down aim changes
-					if (Input.GetKey(KeyCode.LeftArrow))
+					// A press begins aim changes, which go on while the key is held
+					if (Input.GetKeyDown(KeyCode.LeftArrow))
 					{
 						BeginAdjustingAim(true);
 					}
-					else if (Input.GetKey(KeyCode.RightArrow))
+					else if (Input.GetKeyDown(KeyCode.RightArrow))
 					{
 						BeginAdjustingAim(false);
 					}
@@ -1148,17 +1148,17 @@ public class StrokeHandler : MonoBehaviour
 		{
 			incrementStrokeCount();
 
-			// Measured before the ball is moved back.
-			pinDistance = Vector3.Distance(ball.transform.position, pin.transform.position);
+			// Measured after the ball is moved back.
 			ball.ResetBall(lastKnownGoodBallPosition);
+			pinDistance = Vector3.Distance(ball.transform.position, pin.transform.position);
 			forceSelectBestClub(ball.CurrentGolfSurface);
 		}
 		else if (ball.CurrentGolfSurface == GolfConstants.eGolfSurface.OUT_OF_BOUNDS)
 		{
 			incrementStrokeCount();
 
-			pinDistance = Vector3.Distance(ball.transform.position, pin.transform.position);
 			ball.ResetBall(lastKnownGoodBallPosition);
+			pinDistance = Vector3.Distance(ball.transform.position, pin.transform.position);
 			forceSelectBestClub(ball.CurrentGolfSurface);
 		}
 

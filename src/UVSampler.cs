@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class UVSampler : MonoBehaviour
 {
@@ -124,7 +123,7 @@ public class UVSampler : MonoBehaviour
         // bounds.
         switch (hex)
         {
-            case "60CD78":
+            case "5FCD79":
                 debugText.text = "FAIRWAY";
                 break;
 
