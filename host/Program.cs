@@ -29,6 +29,12 @@ public static class Program
         Player.Unload();
         Scenes.Build(scene);
         Player.Load();
+        return Play();
+    }
+
+    /// <summary>Runs the lines of standard input on the scene already running.</summary>
+    public static int Play()
+    {
         string line;
         while ((line = Console.In.ReadLine()) != null)
         {

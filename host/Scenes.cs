@@ -44,14 +44,16 @@ public static class Scenes
         make("BallVis", ballObject.transform);
         SimpleBall ball = ballObject.AddComponent<SimpleBall>();
         wire(ball, "WindEffectAltitude", new AnimationCurve(new Keyframe(0f, 0.1f), new Keyframe(0.25f, 0.3f), new Keyframe(1f, 0.5f)));
-        wire(ball, "waterSplashEffectPrefab", prefab("WaterSplash", typeof(AudioSource), typeof(WaterSplash)));
-        GameObject sandPoof = prefab("SandPoof", typeof(SandPoof));
+        GameObject waterSplash = prefab("WaterSplash", typeof(AudioSource), typeof(WaterSplash));
+        fill(waterSplash.GetComponent<WaterSplash>());
+        wire(ball, "waterSplashEffectPrefab", waterSplash);
+        GameObject sandPoof = make("SandPoof", null, typeof(SandPoof));
         // The poof's animation sits on a child, whose end-of-animation event removes the poof.
         AnimationEventHelper poofEvent = make("PoofVis", sandPoof.transform, typeof(Animator)).AddComponent<AnimationEventHelper>();
         var helperEvent = new AnimationEventHelper.MyHelperEvent();
         helperEvent.AddListener(sandPoof.GetComponent<SandPoof>().FinishEffect);
         wire(poofEvent, "helperEvent", helperEvent);
-        wire(ball, "sandPoofEffectPrefab", sandPoof);
+        wire(ball, "sandPoofEffectPrefab", Player.MakePrefab(sandPoof));
         wire(ball, "divotMarkPrefab", prefab("DivotMark", typeof(DivotMark)));
         fill(ball);
         wire(make("BallShadow", null).AddComponent<BallShadow>(), "myBall", ballObject.transform);

@@ -22,6 +22,11 @@ namespace UnityEngine
         /// <summary>A destroyed object tests false, as Unity's objects do.</summary>
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
+        public static bool operator ==(Object x, Object y) => x ? ReferenceEquals(x, y) : !y;
+        public static bool operator !=(Object x, Object y) => !(x == y);
+        public override bool Equals(object o) => ReferenceEquals(this, o);
+        public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+
         public static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
@@ -235,7 +240,7 @@ namespace UnityEngine
         /// <summary>One frame of real time; at a time scale of 1 it holds one physics step.</summary>
         public const float FrameSeconds = 0.02f;
 
-        internal static readonly List<GameObject> Objects = new List<GameObject>();
+        public static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly HashSet<MonoBehaviour> awoken = new HashSet<MonoBehaviour>();
         static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
