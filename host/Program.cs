@@ -35,6 +35,7 @@ public static class Program
     /// <summary>Runs the lines of standard input on the scene already running.</summary>
     public static int Play()
     {
+        int result = 0;
         string line;
         while ((line = Console.In.ReadLine()) != null)
         {
@@ -44,18 +45,27 @@ public static class Program
                 continue;
             }
             Console.WriteLine("> " + line);
-            if (!Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+            try
             {
-                Console.WriteLine("unknown command: " + line);
-                return 1;
+                if (!Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    Console.WriteLine("unknown command: " + line);
+                    return 1;
+                }
+            }
+            catch (Exception e)
+            {
+                // As Unity's console logs an exception and the game goes on; the run then fails.
+                Console.WriteLine("EXCEPTION: " + e.GetType().Name + ": " + e.Message);
+                result = 1;
             }
             if (Player.RequestedScene != null)
             {
                 Console.WriteLine("scene '" + Player.RequestedScene + "' is not part of this code; the run ends.");
-                return 0;
+                return result;
             }
         }
-        return 0;
+        return result;
     }
 
     static bool Run(string[] words)

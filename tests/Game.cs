@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>Runs a scene as the start does, on typed lines, and gives back what it printed.</summary>
 public static class Game
 {
-    public static string Start(string scene, string input)
+    public static string Start(string scene, string input, int exitCode = 0)
     {
         // Each run starts as a new player would, with the round options at their defaults.
         if (GameOptions.Instance)
@@ -19,13 +19,13 @@ public static class Game
             Object.Destroy(GameOptions.Instance.gameObject);
         }
         UnityEngine.Random.InitState(1);
-        return capture(input, () => Program.Run(scene));
+        return capture(input, () => Program.Run(scene), exitCode);
     }
 
     /// <summary>Goes on with more lines on the scene already running.</summary>
-    public static string Play(string input) => capture(input, Program.Play);
+    public static string Play(string input, int exitCode = 0) => capture(input, Program.Play, exitCode);
 
-    static string capture(string input, Func<int> run)
+    static string capture(string input, Func<int> run, int exitCode)
     {
         TextWriter oldOut = Console.Out;
         TextReader oldIn = Console.In;
@@ -34,7 +34,7 @@ public static class Game
         Console.SetIn(new StringReader(input));
         try
         {
-            Assert.Equal(0, run());
+            Assert.Equal(exitCode, run());
         }
         finally
         {
