@@ -60,7 +60,7 @@ public static class Game
     /// <summary>A putt: the one click of the putting meter after the given frames.</summary>
     public static string Putt(int frames) => "key Space\nkey Space\n" + Wait(frames - 1) + "key Space\n";
 
-    public static string Wait(int frames) => FormattableString.Invariant($"wait {frames * Player.FrameSeconds}\n");
+    public static string Wait(int frames) => FormattableString.Invariant($"wait {frames * (decimal)Player.FrameSeconds}\n");
 
     /// <summary>Plays the current hole to the cup as a steady player would: each shot's power
     /// is judged from the distance left, every swing is centred.</summary>
