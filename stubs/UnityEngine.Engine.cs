@@ -273,9 +273,9 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public float startWidth, endWidth;
-        Vector3[] positions = new Vector3[0];
 
-        public void SetPositions(Vector3[] points) { positions = (Vector3[])points.Clone(); }
+        /// <summary>Nothing is drawn here, so the line's points are not kept.</summary>
+        public void SetPositions(Vector3[] points) { }
     }
 
     public class Sprite : Object { }

@@ -86,7 +86,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -122,7 +121,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() =>
             transform.SelfAndDescendants().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
     }
 
     public class Component : Object
@@ -225,7 +223,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime;
-        public static float time;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
     }
@@ -315,7 +312,6 @@ namespace UnityEngine
                 }
             }
             Time.deltaTime = FrameSeconds * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in live())
             {
                 if (started.Contains(b))
