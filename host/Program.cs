@@ -83,6 +83,7 @@ public static class Program
                 Input.PressKey(key(words[1]));
                 frames(float.Parse(words[2], CultureInfo.InvariantCulture));
                 Input.ReleaseKey(key(words[1]));
+                frames(0f);
                 return true;
             case "mouse":
                 Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
@@ -102,7 +103,7 @@ public static class Program
             case "where":
                 Transform t = Object.FindObjectsOfType<Transform>().FirstOrDefault(o => o.name == words[1]);
                 Console.WriteLine(words[1] + " is at " + (t ? t.position.ToString() : "nowhere"));
-                return t;
+                return true;
             default:
                 return false;
         }

@@ -58,7 +58,7 @@ public class GolfGameManager : MonoBehaviour
             // Read as HoleEditor reads a hole, with its binder limiting the types in the file.
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new HoleEditor.GolfHoleDataBinder();
-            using (FileStream file = File.Open(dataPath + "hole_" + (i + 1) + GolfConstants.GOLF_HOLE_FILE_EXTENSION, FileMode.Open))
+            using (FileStream file = File.Open(dataPath + "hole_" + (i + 1) + GolfConstants.GOLF_HOLE_FILE_EXTENSION, FileMode.Open, FileAccess.Read))
             {
                 frontNineHoleData[i] = (GolfHoleDataPackage)bf.Deserialize(file);
             }
@@ -125,9 +125,12 @@ public class GolfGameManager : MonoBehaviour
 
     public void PauseGame()
     {
-        timeScaleBeforePause = Time.timeScale;
-        Time.timeScale = 0f;
-        gamePaused = true;
+        if (!gamePaused)
+        {
+            timeScaleBeforePause = Time.timeScale;
+            Time.timeScale = 0f;
+            gamePaused = true;
+        }
     }
 
     public void UnPauseGame()

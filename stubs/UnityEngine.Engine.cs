@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Vector3 mousePosition;
 
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static bool GetMouseButtonDown(int button) => buttonsPressed.Contains(button);
         public static bool GetMouseButton(int button) => buttonsHeld.Contains(button);
@@ -264,7 +263,7 @@ namespace UnityEngine
                 }
                 return _material;
             }
-            set { _material = value; ownMaterial = true; }
+            set { _material = value; ownMaterial = false; }
         }
     }
 

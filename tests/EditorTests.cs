@@ -38,6 +38,8 @@ public class EditorTests : IDisposable
 
     static string text(string name) => Game.Named(name).GetComponent<Text>().text;
 
+    static Texture layerImage(string plane) => Game.Named(plane).GetComponent<MeshRenderer>().material.mainTexture;
+
     static string position(string name) => Game.Named(name).transform.position.ToString();
 
     const string placeHole = "set holeNumberInputField 3\nset parInputField 5\n";
@@ -60,14 +62,19 @@ public class EditorTests : IDisposable
     [Fact]
     public void LayerImagesLoadThroughTheFileBrowserAndAreNamedInTheReadout()
     {
-        string output = Game.Start("editor", "call HoleEditor.LoadPhysicsLayerTexture\n" + Application.dataPath + "/Resources/HoleImages/course.png\ncall HoleEditor.LoadBeautyLayerTexture\ncourse.png");
-
+        string output = Game.Start("editor", "call HoleEditor.NewHole\ncall HoleEditor.LoadPhysicsLayerTexture\n" + Application.dataPath + "/Resources/HoleImages/course.png");
         Assert.Contains("  course.png", output);
+        Assert.Equal(1000, layerImage("HoleImagePhysicsLayer").width);
+        Assert.Null(layerImage("HoleImageBeautyLayer"));
+
+        Game.Play("call HoleEditor.LoadBeautyLayerTexture\ncourse.png");
         Assert.Equal("physics layer: 'course.png'\nbeauty layer: 'course.png'", text("layerReadoutText"));
-        Assert.Equal(1000, Game.Named("HoleImagePhysicsLayer").GetComponent<MeshRenderer>().material.mainTexture.width);
+        Assert.NotSame(layerImage("HoleImagePhysicsLayer"), layerImage("HoleImageBeautyLayer"));
 
         Game.Play("call HoleEditor.NewHole\ncall HoleEditor.LoadPhysicsLayerTexture\n\n");
         Assert.Equal("physics layer: ''\nbeauty layer: ''", text("layerReadoutText"));
+        Assert.Null(layerImage("HoleImagePhysicsLayer"));
+        Assert.Null(layerImage("HoleImageBeautyLayer"));
     }
 
     [Fact]

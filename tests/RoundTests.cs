@@ -52,9 +52,12 @@ public class RoundTests
         Vector3 turned = Game.Find<ShotTarget>().transform.position;
         Assert.True(Vector3.Angle(target - ball, turned - ball) > 100f);
 
-        Game.Play("wait 0.1\ncall GameUI.StartAimingShotLeft\nwait 1\ncall GameUI.StopAimingShotLeft\nwait 1");
+        // A second hold straight after the first turns on its own, as does the aim button.
+        Game.Play("hold LeftArrow 1");
         Vector3 back = Game.Find<ShotTarget>().transform.position;
         Assert.Equal(20f, Vector3.Angle(turned - ball, back - ball), 0);
+        Game.Play("call GameUI.StartAimingShotLeft\nwait 1\ncall GameUI.StopAimingShotLeft\nwait 1");
+        Assert.Equal(20f, Vector3.Angle(back - ball, Game.Find<ShotTarget>().transform.position - ball), 0);
     }
 
     [Fact]
@@ -88,7 +91,7 @@ public class RoundTests
 
         SimpleBall ball = Game.Find<SimpleBall>();
         var tee = new Vector3(-400f, GolfConstants.BALL_FLOOR, -440f);
-        while (ball.GetBallAltitude() > GolfConstants.BALL_FLOOR || Game.FlatDistance(ball.transform.position, tee) < 1f)
+        for (int frame = 0; frame < 500 && (ball.GetBallAltitude() > GolfConstants.BALL_FLOOR || Game.FlatDistance(ball.transform.position, tee) < 1f); frame++)
         {
             Game.Play("wait 0.02");
         }
@@ -195,7 +198,7 @@ public class RoundTests
     [Fact]
     public void PausingStopsTheBallAndRetiringLeavesTheRound()
     {
-        Game.Start("round", "click\n" + Game.Swing(Game.FullPowerFrames) + "wait 0.5\nkey Escape");
+        Game.Start("round", "click\n" + Game.Swing(Game.FullPowerFrames) + "wait 0.5\nkey Escape\ncall GameUI.PauseGame");
         Vector3 paused = Game.Find<SimpleBall>().transform.position;
         Assert.True(GolfGameManager.Instance.GamePaused);
         Assert.True(Game.Named("resumeGameButton").activeSelf);
