@@ -263,7 +263,7 @@ namespace UnityEngine
                 }
                 return _material;
             }
-            set { _material = value; ownMaterial = false; }
+            set => sharedMaterial = value;
         }
     }
 

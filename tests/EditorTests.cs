@@ -121,7 +121,7 @@ public class EditorTests : IDisposable
         Assert.Equal("(-100.00, 0.03, 300.00)", position("Pin"));
         Assert.Equal("(-90.00, 0.06, 100.00)", position("Waypoint3"));
         Assert.Equal("(0.00, 0.00, 0.00)", position("Waypoint4"));
-        Assert.NotNull(Game.Named("HoleImagePhysicsLayer").GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.NotNull(layerImage("HoleImagePhysicsLayer"));
     }
 
     [Fact]
