@@ -119,7 +119,7 @@ public class CameraMover : MonoBehaviour
                         // Constant speed along a direction fixed when the point was chosen, so the
                         // camera does not ease in; it only stops moving once it is within the
                         // threshold of the point.
-                        transform.Translate(normalizedMotionVector * flyoverMaxUnitsPerSecond * Time.deltaTime);
+                        transform.Translate(normalizedMotionVector * flyoverMaxUnitsPerSecond * Time.deltaTime, Space.World);
                         // If a step carries the camera past the point by more than the threshold
                         // it keeps going along the old direction and never advances.
                         if (currentCamLagDistance < nextFlyoverPointDistanceThreshold)

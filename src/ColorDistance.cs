@@ -72,10 +72,10 @@ public class ColorDistance : MonoBehaviour
         Debug.Log("Red to Green = " + GolfUtilities.GetColorDistance(Color.red, Color.green));
         Debug.Log("Red to Blue = " + GolfUtilities.GetColorDistance(Color.red, Color.blue));
 
-        Color fairwayColor = new Color(95, 205, 121);
-        Color roughColor = new Color(54, 125, 71);
-        Color deepRoughColor = new Color(8, 81, 0);
-        Color greenColor = new Color(134, 255, 86);
+        Color fairwayColor = new Color(95f / 255f, 205f / 255f, 121f / 255f);
+        Color roughColor = new Color(54f / 255f, 125f / 255f, 71f / 255f);
+        Color deepRoughColor = new Color(8f / 255f, 81f / 255f, 0f);
+        Color greenColor = new Color(134f / 255f, 255f / 255f, 86f / 255f);
 
         Debug.Log("Fairway to Rough = " + GolfUtilities.GetColorDistance(fairwayColor, roughColor));
         Debug.Log("Fairway to Green = " + GolfUtilities.GetColorDistance(fairwayColor, greenColor));

@@ -315,7 +315,7 @@ public class HoleEditor : MonoBehaviour {
         if(parInputField.text.Length == 0) {
             errors += "You need to enter a par for this hole.\n";
         } else {
-            par = int.Parse(parInputField.text);
+            int.TryParse(parInputField.text, out par);
             if(par <= 0 || par > 99) {
                 errors += "You must enter a par value between 1 and 99.\n";
             }
@@ -326,7 +326,7 @@ public class HoleEditor : MonoBehaviour {
         if(holeNumberInputField.text.Length == 0) {
             errors += "You need to enter a hole number for this hole.\n";
         } else {
-            holeNumber = int.Parse(holeNumberInputField.text);
+            int.TryParse(holeNumberInputField.text, out holeNumber);
             if(holeNumber <= 0 || holeNumber > 18) {
                 errors += "You must enter a hole number between 1 and 18.\n";
             }
@@ -376,6 +376,7 @@ public class HoleEditor : MonoBehaviour {
             bf.Serialize(file, data);
         } catch(System.Exception ex) {
             Debug.LogError("HoleEditor:: Failed to save game file '" + golfGameFileName + "'. Reason: " + ex.Message);
+            displayErrorMessage("Failed to save game file '" + golfGameFileName + "'. Reason: " + ex.Message);
         } finally {
             if(file != null) {
                 file.Close();

@@ -408,13 +408,14 @@ public class SimpleBall : MonoBehaviour
         {
             Debug.Log("actual collision occurred");
 
-            float angle = Mathf.Atan2(pinPos.y - ballPosition.y, pinPos.x - ballPosition.x);
+            float angle = Mathf.Atan2(ballPosition.y - pinPos.y, ballPosition.x - pinPos.x);
             float dist = (float)System.Math.Sqrt((pinPos.x - ballPosition.x) * (pinPos.x - ballPosition.x) +
                                            (pinPos.y - ballPosition.y) * (pinPos.y - ballPosition.y));
 
 
-            ballPosition.x += (float)(Mathf.Cos(angle) * dist);
-            ballPosition.y += (float)(Mathf.Sin(angle) * dist);
+            // Pushed away from the pin until the two just touch.
+            ballPosition.x += (float)(Mathf.Cos(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist));
+            ballPosition.y += (float)(Mathf.Sin(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist));
 
             //Update the position of the player.
             Vector3 newBallPos = transform.position;

@@ -377,6 +377,8 @@ public class StrokeHandler : MonoBehaviour
 
 							// a whiffed swing has a shit ton of accuracy error
 							shotAccuracyError = 0.9f;
+							ball.ShootBall(GolfConstants.Clubs[currentClubIndex].ClubPower, GolfConstants.Clubs[currentClubIndex].ClubLoftFactor, GolfConstants.Clubs[currentClubIndex].MeterDistance, shotPower, shotAccuracyError, shotAccuracyMultiplierCurve.Evaluate(Mathf.Abs(shotAccuracyError)), shotTarget.transform.position);
+							putBallInMotion();
 						}
 						else if (advanceStroke)
 						{
@@ -457,6 +459,8 @@ public class StrokeHandler : MonoBehaviour
 
 						// a whiffed swing has a shit ton of accuracy error
 						shotAccuracyError = 0.9f;
+						ball.ShootBall(GolfConstants.Clubs[currentClubIndex].ClubPower, GolfConstants.Clubs[currentClubIndex].ClubLoftFactor, GolfConstants.Clubs[currentClubIndex].MeterDistance, shotPower, shotAccuracyError, shotAccuracyMultiplierCurve.Evaluate(Mathf.Abs(shotAccuracyError)), shotTarget.transform.position);
+						putBallInMotion();
 					}
 					else if (waitOnWildBackstrokeBufferTime)
 					{
@@ -979,6 +983,10 @@ public class StrokeHandler : MonoBehaviour
 		else if (GameOptions.Instance.AutomaticClubSelectionMode == GolfConstants.eAutomaticClubSelectionMode.DRIVER_PUTTER_ONLY && surface == GolfConstants.eGolfSurface.GREEN)
 		{
 			forceSelectPutter();
+		}
+		else if (GameOptions.Instance.AutomaticClubSelectionMode == GolfConstants.eAutomaticClubSelectionMode.DRIVER_PUTTER_ONLY)
+		{
+			forceSelectDriver();
 		}
 	}
 

@@ -29,7 +29,8 @@ public class TextureSampler : MonoBehaviour
         Color c = Color.white;
 
         // A new readback texture is allocated on every click, sized to match the render texture so
-        // ReadPixels copies the whole frame.
+        // ReadPixels copies the whole frame; the previous click's texture is released first.
+        Destroy(courseTextureOutput);
         courseTextureOutput = new Texture2D(courseRenderTexture.width, courseRenderTexture.height, TextureFormat.RGB24, false);
         // ReadPixels reads from the active render texture, so it must be set before the copy.
         RenderTexture.active = courseRenderTexture;

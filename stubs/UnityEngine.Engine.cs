@@ -149,6 +149,8 @@ namespace UnityEngine
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
+    public enum Space { World, Self }
+
     /// <summary>Pixels are kept as RGBA bytes, rows from the bottom up as Unity reads them.</summary>
     public class Texture2D : Texture
     {

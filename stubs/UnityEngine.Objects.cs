@@ -49,6 +49,10 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
+            else if (o is not null)
+            {
+                o.destroyed = true;
+            }
         }
 
         public static void DontDestroyOnLoad(Object o)
@@ -204,8 +208,8 @@ namespace UnityEngine
         /// <summary>Turns about the object's own axes.</summary>
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
-        /// <summary>Moves along the object's own axes.</summary>
-        public void Translate(Vector3 translation) { position += rotation * translation; }
+        /// <summary>Moves along the object's own axes, or the world's.</summary>
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.World ? translation : rotation * translation; }
 
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up); }
 

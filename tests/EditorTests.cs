@@ -102,10 +102,18 @@ public class EditorTests : IDisposable
 
         Game.Play("call HoleEditor.CloseErrorMessage\nset parInputField 100\nset holeNumberInputField 0\ncall HoleEditor.SaveHoleChanges");
         Assert.StartsWith("You must enter a par value between 1 and 99.\nYou must enter a hole number between 1 and 18.\n", text("errorMessageText"));
+        Game.Play("call HoleEditor.CloseErrorMessage\nset parInputField -\nset holeNumberInputField -\ncall HoleEditor.SaveHoleChanges");
+        Assert.StartsWith("You must enter a par value between 1 and 99.\nYou must enter a hole number between 1 and 18.\n", text("errorMessageText"));
 
         Game.Play("call HoleEditor.CloseErrorMessage\ncall HoleEditor.LoadPhysicsLayerTexture\ncourse.png\n" + placeHole + "call HoleEditor.SaveHole");
         Assert.False(Game.Named("errorPanel").activeSelf);
         Assert.True(File.Exists(holeFile(3)));
+
+        // A save that can't be written says so.
+        Directory.Delete(Path.GetDirectoryName(holeFile(3)), true);
+        Game.Play("call HoleEditor.SaveHole");
+        Assert.StartsWith("Failed to save game file 'hole_3.golfhole'.", text("errorMessageText"));
+        Assert.True(Game.Named("errorPanel").activeSelf);
     }
 
     [Fact]

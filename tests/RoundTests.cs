@@ -8,6 +8,8 @@ public class RoundTests
 {
     const float DriverFirstBounceMeters = 225f * GolfConstants.YARDS_TO_METERS;
 
+    static readonly string selectPutter = string.Concat(Enumerable.Repeat("call GameUI.SelectNextClub\n", GolfConstants.CLUB_COUNT));
+
     [Fact]
     public void StartingARoundReadsTheNineHolesAndSetsUpHoleOne()
     {
@@ -29,7 +31,10 @@ public class RoundTests
     [Fact]
     public void TheFlyoverEndsInAimingOrIsSkippedByAClick()
     {
-        Game.Start("round", "wait 2");
+        // The camera flies along the ground however it is turned.
+        Game.Start("round", "wait 0.02");
+        Game.Find<CameraMover>().transform.rotation = Quaternion.Euler(60f, 90f, 0f);
+        Game.Play("wait 2");
         Assert.False(Game.Named("ShotTarget").activeSelf);
         Game.Play("wait 4");
         Assert.True(Game.Named("ShotTarget").activeSelf);
@@ -78,6 +83,10 @@ public class RoundTests
         output = Game.Start("round", "call GameOptions.SetGameDifficultyOptions NORMAL 0 0 false NONE 0 0 false NONE DRIVER_PUTTER_ONLY\nclick\n" + Game.Swing(Game.FullPowerFrames) + "wait 8");
         Assert.DoesNotContain("Pitching Wedge", output);
         Assert.Equal(Club.eClubType.DRIVER, Game.Find<StrokeHandler>().GetCurrentClubType());
+
+        // A putt that rests off the green gives the driver back.
+        Game.Play(selectPutter + Game.Putt(50) + "wait 8");
+        Assert.Equal(Club.eClubType.DRIVER, Game.Find<StrokeHandler>().GetCurrentClubType());
     }
 
     [Fact]
@@ -111,7 +120,14 @@ public class RoundTests
         Assert.Contains("(sound) sfx_WildBackswing", output);
         Assert.Contains("[WildBackSwingClickMarker] shown", output);
         Assert.Contains("(sound) sfx_WhiffedShot", output);
-        Assert.False(Game.Find<SimpleBall>().BallIsMoving);
+        Assert.False(Game.Named("ShotLine").activeSelf);
+
+        // A whiff still counts its stroke, on the regular meter and on the putting meter.
+        Game.Play("wait 12");
+        Assert.Equal("Strokes: 1", Game.Named("strokeCountText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        output = Game.Start("round", "click\n" + selectPutter + "key Space\nkey Space\nwait 10");
+        Assert.Contains("(sound) sfx_WhiffedShot", output);
+        Assert.Equal("Strokes: 1", Game.Named("strokeCountText").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     [Theory]

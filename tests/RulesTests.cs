@@ -99,9 +99,10 @@ public class RulesTests
         ball.BounceOffOfPin(pin);
         Assert.Equal(pin.x + 0.5f, ball.transform.position.x, 4);
 
+        // A touching ball is pushed clear of the pin, not onto it.
         ball.transform.position = pin + new Vector3(0f, 0f, 0.1f);
         ball.BounceOffOfPin(pin);
-        Assert.Equal(pin.z, ball.transform.position.z, 4);
+        Assert.Equal(pin.z + GolfConstants.BALL_RADIUS_IN_METERS + GolfConstants.PIN_RADIUS_IN_METERS, ball.transform.position.z, 4);
         Assert.Equal(GolfConstants.MIN_VELOCITY_FOR_PIN_BOUNCE * GolfConstants.PIN_VELOCITY_BOUNCE_FACTOR * Mathf.Sqrt(2f), ball.DebugGetRawVectorMagnitude(), 3);
     }
 

@@ -21,7 +21,12 @@ public class ToolsTests
     [Fact]
     public void TextureSamplerNamesFairwayRoughOrOutOfBoundsByExactColour()
     {
-        string output = Game.Start("tools", "mouse 100 200\nclick\nmouse 30 200\nclick\nmouse 100 390\nclick");
+        string output = Game.Start("tools", "mouse 100 200\nclick");
+        var readback = typeof(TextureSampler).GetField("courseTextureOutput", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        var firstTexture = (UnityEngine.Texture2D)readback.GetValue(Game.Find<TextureSampler>());
+        output += Game.Play("mouse 30 200\nclick\nmouse 100 390\nclick");
+        // Each click releases the texture the click before it read back.
+        Assert.False(firstTexture);
         Assert.Contains("hex=5FCD79\n[TextureSampler.debugText] FAIRWAY", output);
         Assert.Contains("hex=367D47\n[TextureSampler.debugText] ROUGH", output);
         Assert.Contains("hex=86FF54\n[TextureSampler.debugText] OUT OF BOUNDS", output);
