@@ -33,7 +33,7 @@ public class BallShadow : MonoBehaviour
         chasePosition = myBall.position + chaseOffset;
         // Height is pinned to half the ball floor, so the shadow stays flat on the ground whatever
         // the ball's height.
-        chasePosition.y = (float)GolfConstants.BALL_FLOOR / 2.0f;
+        chasePosition.y = GolfConstants.BALL_FLOOR / 2.0f;
         transform.position = chasePosition;
     }
 }

@@ -46,11 +46,11 @@ public class GameOptions : MonoBehaviour
         if (_instance != null)
         {
             Debug.LogWarning("GameOptions:: Duplicate instance of GameOptions, deleting second one.");
-            UnityEngine.Object.Destroy(this.gameObject);
+            Destroy(gameObject);
             return;
         }
         _instance = this;
-        UnityEngine.Object.DontDestroyOnLoad(gameObject);
+        DontDestroyOnLoad(gameObject);
 
         initialize();
     }

@@ -270,12 +270,11 @@ public class GameUI : MonoBehaviour {
 
     public void RefreshWindData(Vector3 windDirection, float windSpeedInMetersPerSecond) {
 
-        float angle = Vector3.Angle(Vector3.zero, windDirection);
         // Atan2(z, x) measures the angle in the ground plane from +X, counterclockwise.
         // Subtracting 90 makes a wind blowing along +Z give zero rotation. For example, (0,0,1)
         // gives 90 - 90 = 0 and (1,0,0) gives 0 - 90 = -90, a quarter turn clockwise on the
         // indicator.
-        angle = Mathf.Atan2(windDirection.z, windDirection.x) * Mathf.Rad2Deg - 90.0f;
+        float angle = Mathf.Atan2(windDirection.z, windDirection.x) * Mathf.Rad2Deg - 90.0f;
 
 
         // This is an exact float comparison. Only a speed equal to MIN_WIND_SPEED shows "Calm";
@@ -284,7 +283,7 @@ public class GameUI : MonoBehaviour {
 
             windDirectionNoWindIndicator.gameObject.SetActive(true);
             windDirectionIndicator.gameObject.SetActive(false);
-            windSpeedText.text = string.Format("Calm");
+            windSpeedText.text = "Calm";
         }
         else {
 
@@ -303,10 +302,9 @@ public class GameUI : MonoBehaviour {
 
     public void RefreshGreenBreakData(Vector3 breakDirection, float breakIntensity) {
 
-        float angle = Vector3.Angle(Vector3.zero, breakDirection);
         // This uses the same ground-plane mapping as the wind arrow, so a slope toward +Z draws
         // with zero rotation.
-        angle = Mathf.Atan2(breakDirection.z, breakDirection.x) * Mathf.Rad2Deg - 90.0f;
+        float angle = Mathf.Atan2(breakDirection.z, breakDirection.x) * Mathf.Rad2Deg - 90.0f;
 
         if (breakIntensity < GolfConstants.GREEN_BREAK_FLAT_THRESHOLD) {
 

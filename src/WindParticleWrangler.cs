@@ -76,7 +76,7 @@ public class WindParticleWrangler : MonoBehaviour
 
                 // Converts the wind heading to degrees and rotates by -90 so the visual points
                 // along the wind, e.g. wind along +z gives 0.
-                float yRot =  Mathf.Atan2(currentWindDirection.z, currentWindDirection.x) * 57.29578f - 90f;
+                float yRot = Mathf.Atan2(currentWindDirection.z, currentWindDirection.x) * Mathf.Rad2Deg - 90f;
                 childWindParticles[i].SetParticleVisRotation(Quaternion.Euler(new Vector3(90f, 0f, yRot)));
             }
         }
