@@ -147,9 +147,9 @@ public class SimpleBall : MonoBehaviour
                 getCurrentBallSurface();
 
                 //snap ball to correct y-value for bounce
-                Vector3 _theNewPos = transform.position;
-                _theNewPos.y = GolfConstants.BALL_FLOOR;
-                transform.position = _theNewPos;
+                Vector3 snappedPosition = transform.position;
+                snappedPosition.y = GolfConstants.BALL_FLOOR;
+                transform.position = snappedPosition;
 
                 //make sand poof
                 if (currentGolfSurface == GolfConstants.eGolfSurface.BUNKER)
@@ -157,8 +157,8 @@ public class SimpleBall : MonoBehaviour
                     if (haveMadeSandPoofThisShotLanding == false)
                     {
                         haveMadeSandPoofThisShotLanding = true;
-                        GameObject SPE = (GameObject)Instantiate(sandPoofEffectPrefab);
-                        SPE.transform.position = transform.position;
+                        GameObject sandPoofEffect = Instantiate(sandPoofEffectPrefab);
+                        sandPoofEffect.transform.position = transform.position;
 
                         mySpeaker.clip = sfx_BunkerLanding;
                         mySpeaker.Play();
@@ -206,8 +206,8 @@ public class SimpleBall : MonoBehaviour
             //check for water impact
             if (currentGolfSurface == GolfConstants.eGolfSurface.WATER)
             {
-                GameObject GWSpE = (GameObject)Instantiate(waterSplashEffectPrefab);
-                GWSpE.transform.position = transform.position;
+                GameObject waterSplashEffect = Instantiate(waterSplashEffectPrefab);
+                waterSplashEffect.transform.position = transform.position;
 
                 ballVisual.gameObject.SetActive(false);
                 ballIsMoving = false;
@@ -236,7 +236,7 @@ public class SimpleBall : MonoBehaviour
     void getCurrentBallSurface()
     {
         //get current ball surface
-        Color pixObj = Color.white;
+        Color pixelColor = Color.white;
         RaycastHit hit;
         Vector3 ballCoords = Camera.main.WorldToScreenPoint(transform.position);
         if (Physics.Raycast(Camera.main.ScreenPointToRay(ballCoords), out hit))
@@ -253,8 +253,8 @@ public class SimpleBall : MonoBehaviour
                 pixelUV.x *= tex.width;
                 pixelUV.y *= tex.height;
                 // GetPixel needs the texture to be readable.
-                pixObj = tex.GetPixel((int)pixelUV.x, (int)pixelUV.y);
-                currentGolfSurface = GolfUtilities.FindClosestSurfaceMatch(pixObj);
+                pixelColor = tex.GetPixel((int)pixelUV.x, (int)pixelUV.y);
+                currentGolfSurface = GolfUtilities.FindClosestSurfaceMatch(pixelColor);
             }
             else
             {
@@ -293,12 +293,12 @@ public class SimpleBall : MonoBehaviour
         haveMadeSandPoofThisShotLanding = false;
         if (currentGolfSurface == GolfConstants.eGolfSurface.BUNKER)
         {
-            GameObject SPE = (GameObject)Instantiate(sandPoofEffectPrefab);
-            SPE.transform.position = transform.position;
+            GameObject sandPoofEffect = Instantiate(sandPoofEffectPrefab);
+            sandPoofEffect.transform.position = transform.position;
         }
         else if (currentGolfSurface != GolfConstants.eGolfSurface.CART_PATH && currentGolfSurface != GolfConstants.eGolfSurface.GREEN)
         {
-            GameObject divMark = (GameObject)Instantiate(divotMarkPrefab);
+            GameObject divMark = Instantiate(divotMarkPrefab);
             divMark.transform.position = transform.position;
             Vector3 lookAt = ballVelocity;
             lookAt.y = 0.0f;
@@ -409,13 +409,13 @@ public class SimpleBall : MonoBehaviour
             Debug.Log("actual collision occurred");
 
             float angle = Mathf.Atan2(ballPosition.y - pinPos.y, ballPosition.x - pinPos.x);
-            float dist = (float)System.Math.Sqrt((pinPos.x - ballPosition.x) * (pinPos.x - ballPosition.x) +
+            float dist = Mathf.Sqrt((pinPos.x - ballPosition.x) * (pinPos.x - ballPosition.x) +
                                            (pinPos.y - ballPosition.y) * (pinPos.y - ballPosition.y));
 
 
             // Pushed away from the pin until the two just touch.
-            ballPosition.x += (float)(Mathf.Cos(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist));
-            ballPosition.y += (float)(Mathf.Sin(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist));
+            ballPosition.x += Mathf.Cos(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist);
+            ballPosition.y += Mathf.Sin(angle) * (ballRadiusInMeters + pinRadiusInMeters - dist);
 
             //Update the position of the player.
             Vector3 newBallPos = transform.position;
