@@ -91,8 +91,8 @@ public class GolfHoleDataPackage
         // a filename with no dot makes Substring throw.
         fullFilename = fullFilename.Substring(0, fullFilename.LastIndexOf('.'));
         Debug.Log("Trying to make tex2d for '" + fullFilename + "'");
-        Texture2D retVal = Resources.Load(fullFilename) as Texture2D;
-        if (retVal == null)
+        Texture2D loadedTexture = Resources.Load(fullFilename) as Texture2D;
+        if (loadedTexture == null)
         {
             Debug.LogError("failed to load layer image '" + fullFilename + "'");
             return null;
@@ -100,13 +100,12 @@ public class GolfHoleDataPackage
 
         // Same size and format as the loaded texture so the raw bytes fit exactly, with no
         // mipmaps.
-        Texture2D importantTexture = new Texture2D(retVal.width,retVal.height,retVal.format,false);
+        Texture2D layerImage = new Texture2D(loadedTexture.width,loadedTexture.height,loadedTexture.format,false);
         // Load data into the texture.
-        importantTexture.LoadRawTextureData(retVal.GetRawTextureData());
+        layerImage.LoadRawTextureData(loadedTexture.GetRawTextureData());
         // Apply the changes.
-        importantTexture.Apply();
-        retVal = importantTexture;
-        return retVal;
+        layerImage.Apply();
+        return layerImage;
     }
 
     /// <summary>

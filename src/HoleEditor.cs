@@ -110,11 +110,11 @@ public class HoleEditor : MonoBehaviour {
         FileBrowser.SetExcludedExtensions(".lnk", ".tmp", ".zip", ".rar", ".exe");
 
         // Add a new quick link to the browser
-        string mydocs = Application.dataPath + GolfConstants.GOLF_HOLE_IMAGES_PATH;
-        Debug.Log("path: " + mydocs);
-        FileBrowser.AddQuickLink("Hole Images", mydocs, null);
+        string holeImagesPath = Application.dataPath + GolfConstants.GOLF_HOLE_IMAGES_PATH;
+        Debug.Log("path: " + holeImagesPath);
+        FileBrowser.AddQuickLink("Hole Images", holeImagesPath, null);
 
-        StartCoroutine(ShowLoadTextureDialogCoroutine(mydocs, layerToLoad));
+        StartCoroutine(ShowLoadTextureDialogCoroutine(holeImagesPath, layerToLoad));
     }
 
     private void loadTextureBytesToRendererMaterial(byte[] bytes, Renderer renderer) {
@@ -138,7 +138,7 @@ public class HoleEditor : MonoBehaviour {
 
         // If a file was chosen, read the hole data from it
         if (FileBrowser.Success) {
-            var data = (GolfHoleDataPackage) null; 
+            GolfHoleDataPackage data = null;
             BinaryFormatter bf = new BinaryFormatter();
             // The binder limits which types the file may create. A rejected type throws out of
             // Deserialize, and the finally block still closes the file.
@@ -409,10 +409,10 @@ public class HoleEditor : MonoBehaviour {
         FileBrowser.SetExcludedExtensions(".lnk", ".tmp", ".zip", ".rar", ".exe");
         
         // Add a new quick link to the browser
-        string mydocs = Application.streamingAssetsPath + GolfConstants.GOLF_COURSE_DATA_PATH;
-        FileBrowser.AddQuickLink("Golf Holes", mydocs, null);
+        string courseDataPath = Application.streamingAssetsPath + GolfConstants.GOLF_COURSE_DATA_PATH;
+        FileBrowser.AddQuickLink("Golf Holes", courseDataPath, null);
         
-        StartCoroutine(ShowLoadHoleDialogCoroutine(mydocs));
+        StartCoroutine(ShowLoadHoleDialogCoroutine(courseDataPath));
     }
 
     public void CloseErrorMessage() {
